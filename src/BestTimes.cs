@@ -5,7 +5,7 @@ using UnityEngine;
 /// Name, time and version in one record, so a best time can be stored per scene.
 /// </summary>
 [System.Serializable]
-internal struct BestTimesDataKvp
+public struct BestTimesDataKvp
 {
 	public string Scene;
 	public float Time;

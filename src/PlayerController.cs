@@ -151,6 +151,11 @@ public class PlayerController : MonoBehaviour
         return new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
     }
     
+    void OnCollisionEnter2D(Collision2D collision)
+    {
+        OnLevelCollision(collision.contacts, LastVelocity.magnitude);
+    }
+
     public void OnLevelCollision(ContactPoint2D[] contacts, float intensity)
     {
         // The crash sound replays at most every 0.2 seconds while contacts continue.

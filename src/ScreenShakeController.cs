@@ -77,7 +77,9 @@ public class ScreenShakeController : MonoBehaviour
 
 		for (int i = 0; i < m_active_shakes.Length; i++)
 		{
-			m_active_shakes[i].Time -= Time.deltaTime;
+			// An endless shake keeps its Time.
+			if (m_active_shakes[i].InvPeriod >= 0.0f)
+				m_active_shakes[i].Time -= Time.deltaTime;
 		}
 	}
 	
@@ -85,9 +87,9 @@ public class ScreenShakeController : MonoBehaviour
 	{
 		get
 		{
-			// m_elapsed stays in 0 to 0.25 after Update, so the lerp only covers the first quarter
-			// of the way to m_to.
-			Vector2 current_factor = Vector2.Lerp(m_from, m_to, m_elapsed);
+			// m_elapsed stays in 0 to 0.25 after Update, so m_elapsed/0.25 is the fraction of the
+			// way to m_to.
+			Vector2 current_factor = Vector2.Lerp(m_from, m_to, m_elapsed/0.25f);
 			
 			Vector2 current = Vector2.zero;
 
@@ -142,8 +144,7 @@ public class ScreenShakeController : MonoBehaviour
 				m_active_shakes[i].BasisX = basis_x;
 				m_active_shakes[i].BasisY = basis_y;
 				m_active_shakes[i].InvPeriod = -1.0f;
-				// Time starts at 0 and Update lowers it, so an endless shake is skipped after the
-				// next Update unless Time is reset.
+				// Time stays at 0, since Update leaves an endless shake's Time alone.
 				m_active_shakes[i].Time = 0.0f;
 				
 				return;
