@@ -79,6 +79,14 @@ namespace UnityEngine
         public T GetComponent<T>() { return m_components.OfType<T>().FirstOrDefault(); }
         public T[] GetComponents<T>() { return m_components.OfType<T>().ToArray(); }
 
+        /// <summary>
+        /// This object's components and its active descendants', as the engine gives them by default.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponents<T>().Concat(transform.m_children.Where(c => c.gameObject.activeSelf).SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
+        }
+
         public static GameObject Find(string name) { return Host.Live().FirstOrDefault(g => g.name == name); }
         public static GameObject FindGameObjectWithTag(string tag) { return Host.Live().FirstOrDefault(g => g.tag == tag); }
     }
