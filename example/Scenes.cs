@@ -75,7 +75,7 @@ public static class Scenes
         return button;
     }
 
-    static void TitlePage()
+    public static void TitlePage()
     {
         Persistent();
         Make("Logo", null, typeof(RectTransform), typeof(ThruntLogoSlideInController));
@@ -89,7 +89,7 @@ public static class Scenes
         flow.GetComponent<TransitionOffAfterTimeController>().TransitionName = "LevelSelect";
     }
 
-    static void LevelSelect()
+    public static void LevelSelect()
     {
         Persistent();
         GameObject list = Make("LevelList", null, typeof(RectTransform), typeof(LevelSelectSetupMenuItems));
@@ -106,7 +106,7 @@ public static class Scenes
     /// A shaft: the ship starts nose up over the floor, checkpoint 1 is at y 80, the target at 110
     /// and the ceiling at 140.
     /// </summary>
-    static void Level()
+    public static void Level()
     {
         Persistent();
         // Stands for the project's prefab assets: active templates under an inactive holder.

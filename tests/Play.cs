@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the start does: the example's scenes, frames stepped through the stand-in, best
+/// times under a temporary persistent data path.
+/// </summary>
+static class Play
+{
+    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>
+    {
+        { "TitlePage", Scenes.TitlePage }, { "LevelSelect", Scenes.LevelSelect }, { "Level_001", Scenes.Level }, { "Level_002", Scenes.Level },
+    };
+
+    static Play()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+    }
+
+    /// <summary>
+    /// A new run of the program that loads the scene, with extra objects laid out in it; best times
+    /// from earlier runs are dropped unless kept.
+    /// </summary>
+    public static void Load(string scene, Action extra = null, bool keep_best_times = false)
+    {
+        Host.Reset();
+        if (!keep_best_times)
+        {
+            File.Delete(Path.Combine(Application.persistentDataPath, "BestTimes.xml"));
+        }
+        foreach (KeyValuePair<string, Action> s in s_scenes)
+        {
+            Host.RegisterScene(s.Key, s.Value);
+        }
+        Host.RegisterScene(scene, () => { s_scenes[scene](); extra?.Invoke(); });
+        Host.LoadScene(scene);
+    }
+
+    public static PlayerController Ship()
+    {
+        GameObject ship = GameObject.FindGameObjectWithTag("Player");
+        return ship == null ? null : ship.GetComponent<PlayerController>();
+    }
+
+    /// <summary>
+    /// Steps until a ship that has not crashed is flying, started.
+    /// </summary>
+    public static PlayerController UntilShip()
+    {
+        Assert.True(Host.RunUntil(() => Ship() != null && !Ship().HasCollided, 5));
+        // Its Start comes with the next frame.
+        Host.Step(1 / 60.0f);
+        return Ship();
+    }
+
+    public static T Find<T>(string name)
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+}
