@@ -26,17 +26,17 @@ public static class Program
 
     static void PrintLevels()
     {
+        string file = Path.Combine(Application.persistentDataPath, "BestTimes.xml");
+        BestTimesDataKvp[] best = new BestTimesDataKvp[0];
+        if (File.Exists(file))
+        {
+            using (FileStream stream = File.OpenRead(file))
+            {
+                best = (BestTimesDataKvp[])new XmlSerializer(typeof(BestTimesDataKvp[])).Deserialize(stream);
+            }
+        }
         foreach (LevelDefinition level in Scenes.LevelSet.Levels)
         {
-            string file = Path.Combine(Application.persistentDataPath, "BestTimes.xml");
-            BestTimesDataKvp[] best = new BestTimesDataKvp[0];
-            if (File.Exists(file))
-            {
-                using (FileStream stream = File.OpenRead(file))
-                {
-                    best = (BestTimesDataKvp[])new XmlSerializer(typeof(BestTimesDataKvp[])).Deserialize(stream);
-                }
-            }
             string time = best.Where(b => b.Scene == level.Scene).Select(b => b.Time.ToString("0.00") + " s").FirstOrDefault() ?? "none";
             Console.WriteLine("{0} ({1}): best time {2}, status {3}", level.Scene, level.Name, time, GameFlowManager.Instance.LevelCompleteStatus(level.Scene));
         }

@@ -115,8 +115,6 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider;
-        public GameObject gameObject;
         public ContactPoint2D[] contacts;
     }
 
@@ -211,8 +209,8 @@ namespace UnityEngine
                         // The contact is the point of a deepest into b; normals point away from the
                         // other body.
                         Vector2 point = a.Outline().OrderBy(p => Vector2.Dot(p, normal)).First();
-                        Send(a, "OnCollisionEnter2D", new Collision2D { collider = b, gameObject = b.gameObject, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } });
-                        Send(b, "OnCollisionEnter2D", new Collision2D { collider = a, gameObject = a.gameObject, contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } });
+                        Send(a, "OnCollisionEnter2D", new Collision2D { contacts = new[] { new ContactPoint2D { point = point, normal = normal } } });
+                        Send(b, "OnCollisionEnter2D", new Collision2D { contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } });
                     }
                 }
             }
