@@ -169,6 +169,22 @@ namespace UnityEngine
         }
 
         static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
+        static Vector2 Middle(Vector2[] points) { return points.Aggregate(Vector2.zero, (s, p) => s + p) / points.Length; }
+
+        static bool Inside(Vector2 p, Vector2[] shape)
+        {
+            float side = 0;
+            for (int i = 0; i < shape.Length; i++)
+            {
+                float c = Cross(shape[(i + 1) % shape.Length] - shape[i], p - shape[i]);
+                if (c * side < 0)
+                {
+                    return false;
+                }
+                side = c != 0 ? c : side;
+            }
+            return true;
+        }
 
         internal static void Step(float dt)
         {
@@ -186,8 +202,8 @@ namespace UnityEngine
                     Rigidbody2D ra = a.Body(), rb = b.Body();
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynamic = (ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic);
-                    Vector2 normal;
-                    if (ra == rb || !(trigger ? ra != null || rb != null : dynamic) || !Overlap(a.Outline(), b.Outline(), out normal))
+                    Vector2 normal, point;
+                    if (ra == rb || !(trigger ? ra != null || rb != null : dynamic) || !Overlap(a.Outline(), b.Outline(), out normal, out point))
                     {
                         continue;
                     }
@@ -206,9 +222,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        // The contact is the point of a deepest into b; normals point away from the
-                        // other body.
-                        Vector2 point = a.Outline().OrderBy(p => Vector2.Dot(p, normal)).First();
+                        // Normals point away from the other body.
                         Send(a, "OnCollisionEnter2D", new Collision2D { contacts = new[] { new ContactPoint2D { point = point, normal = normal } } });
                         Send(b, "OnCollisionEnter2D", new Collision2D { contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } });
                     }
@@ -250,11 +264,11 @@ namespace UnityEngine
 
         /// <summary>
         /// Separating axes of two convex outlines; the normal is the axis of least overlap, pointing
-        /// from b toward a.
+        /// from b toward a, and the point is the middle of the corners that lie inside the other shape.
         /// </summary>
-        static bool Overlap(Vector2[] a, Vector2[] b, out Vector2 normal)
+        static bool Overlap(Vector2[] a, Vector2[] b, out Vector2 normal, out Vector2 point)
         {
-            normal = Vector2.zero;
+            normal = point = Vector2.zero;
             float least = float.MaxValue;
             foreach (Vector2[] shape in new[] { a, b })
             {
@@ -275,7 +289,9 @@ namespace UnityEngine
                     }
                 }
             }
-            Vector2 between = a.Aggregate(Vector2.zero, (s, p) => s + p) / a.Length - b.Aggregate(Vector2.zero, (s, p) => s + p) / b.Length;
+            Vector2 between = Middle(a) - Middle(b);
+            Vector2[] inside = a.Where(p => Inside(p, b)).Concat(b.Where(p => Inside(p, a))).ToArray();
+            point = inside.Length > 0 ? Middle(inside) : (Middle(a) + Middle(b)) / 2;
             if (Vector2.Dot(between, normal) < 0)
             {
                 normal = -normal;
