@@ -27,26 +27,39 @@ public class MovingHazardTests
     public void AcidSection()
     {
         L12AcidDropsSpawner spawner = null;
+        L12AcidDropFastController fast = null;
+        L12AcidWaveController wave = null;
+        PolygonCollider2D cog = null;
         Play.Load("Level_001", () =>
         {
             spawner = AcidSpawner(false);
             BoxCollider2D pipe = Scenes.Make("Pipe", null, typeof(BoxCollider2D), typeof(L12AcidPipeActivator)).GetComponent<BoxCollider2D>();
             pipe.size = new Vector2(20, 20);
             pipe.isTrigger = true;
+            fast = Make<L12AcidDropFastController>(h => { });
+            wave = Make<L12AcidWaveController>(h => { h.Extent = new Vector2(10, 5); h.Period = 2; });
+            cog = Make<L12CogController>(h => { h.RotationPeriod = 1; h.EnableRadius = 40; h.transform.position = new Vector3(0, 60, 0); }).gameObject.AddComponent<PolygonCollider2D>();
         });
-        Host.Run(0.5f);
+        Host.Run(0.5f, 0.02f);
         Assert.Equal(0, spawner.transform.childCount);
+        // Fallen 77.5 in 0.5 s; a quarter of the figure-eight.
+        Assert.Equal(-25.5f, fast.transform.position.y, 0.01f);
+        Assert.True((wave.transform.position - new Vector3(10, -5, 0)).magnitude < 0.01f);
 
         // The ship appears in the pipe: drops fall from the line and splash.
         Play.UntilShip();
         Host.Run(0.6f);
         Assert.True(Play.Find<ParticleSystem>("AcidSplashParticles(Clone)").particleCount > 0);
         Assert.Contains(spawner.gameObject.GetComponentsInChildren<Transform>(), d => d.position.x < -50);
+        Assert.True(fast == null);
+        // The cog's collider is on only within 40 of the ship.
+        Assert.False(cog.enabled);
 
         // Flying out of the pipe stops the drops.
         Host.SetAxis("Fire1", 1);
         Host.Run(1.5f);
         Assert.Single(spawner.gameObject.GetComponentsInChildren<Transform>());
+        Assert.True(cog.enabled);
     }
 
     [Fact]
@@ -76,8 +89,10 @@ public class MovingHazardTests
             Scenes.Make("WaterDrop", repo, typeof(Rigidbody2D), typeof(WaterDropController)).SetActive(false);
             Make<WaterDropSpawnerController>(h => { h.Interval = 0.1f; h.KillLevel = -5; });
             crusher = Make<L05CrusherController>(h => { h.FinalPosition = Vector2.up; h.Period = 1; });
+            Scenes.Make("Animated", null, typeof(Animator), typeof(SetPlungerPhase)).GetComponent<SetPlungerPhase>().CycleOffset = 0.3f;
         });
         Host.Step(1 / 60f);
+        Assert.Equal(0.3f, Play.Find<Animator>("Animated").GetFloat("CycleOffset"));
         // Filled up to 505, and the first one spawned.
         Assert.Equal(new[] { 0, 120, 240, 360, 480 }, Object.FindObjectsOfType<SlalomTowerBlockController>().Select(b => (int)b.transform.position.y).OrderBy(y => y));
         crusher.Crush();
