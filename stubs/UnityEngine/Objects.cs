@@ -47,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject() : this("New Game Object") { }
-
         internal Component Attach(Component c)
         {
             c.m_game_object = this;
