@@ -193,17 +193,19 @@ namespace UnityEngine
                 rb.Integrate(dt);
             }
             Collider2D[] all = Colliders().ToArray();
+            Vector2[][] outlines = all.Select(c => c.Outline()).ToArray();
+            Rigidbody2D[] bodies = all.Select(c => c.Body()).ToArray();
             Dictionary<Tuple<Collider2D, Collider2D>, bool> now = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
             for (int i = 0; i < all.Length; i++)
             {
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.Body(), rb = b.Body();
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynamic = (ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic);
                     Vector2 normal, point;
-                    if (ra == rb || !(trigger ? ra != null || rb != null : dynamic) || !Overlap(a.Outline(), b.Outline(), out normal, out point))
+                    if (ra == rb || !(trigger ? ra != null || rb != null : dynamic) || !Overlap(outlines[i], outlines[j], out normal, out point))
                     {
                         continue;
                     }
