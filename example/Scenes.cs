@@ -92,6 +92,7 @@ public static class Scenes
     public static void LevelSelect()
     {
         Persistent();
+        Make("FadeIn", null, typeof(TransitionOnAfterTimeController));
         GameObject list = Make("LevelList", null, typeof(RectTransform), typeof(LevelSelectSetupMenuItems));
         list.GetComponent<LevelSelectSetupMenuItems>().Levels = LevelSet;
         GameObject source = Make("ButtonSource", list.transform, typeof(RectTransform), typeof(Button), typeof(CallTransitionScript));
@@ -109,6 +110,7 @@ public static class Scenes
     public static void Level()
     {
         Persistent();
+        Make("FadeIn", null, typeof(TransitionOnAfterTimeController));
         // Stands for the project's prefab assets: active templates under an inactive holder.
         Transform prefabs = Make("Prefabs", null).transform;
         prefabs.gameObject.SetActive(false);

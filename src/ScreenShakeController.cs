@@ -166,7 +166,7 @@ public class ScreenShakeController : MonoBehaviour
 	
 	private static Vector2 PointOnCircle(float a)
 	{
-		return new Vector2(Mathf.Cos(a), Mathf.Sin(a));
+		return new Vector2(Mathf.Cos(Mathf.Deg2Rad*a), Mathf.Sin(Mathf.Deg2Rad*a));
 	}
 	
 	public void Reset(int checkpoint)

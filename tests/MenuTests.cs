@@ -70,6 +70,9 @@ public class MenuTests
         Assert.Equal("TitlePage", SceneManager.GetActiveScene().name);
         Host.Run(0.1f);
         Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+        // The new scene fades in.
+        Host.Run(0.6f);
+        Assert.Equal(0, Alpha());
     }
 
     [Fact]

@@ -188,6 +188,15 @@ public class MovingHazardTests
         Assert.InRange(Strongest(3, () => shake.Current.magnitude), 2.5f, 3);
         Host.Run(0.5f);
         Assert.InRange(Strongest(3, () => shake.Current.magnitude), 0.99f, 1.001f);
+        // From a frame that ends on a target, each step of 0.005 s goes to the next target, roughly
+        // opposite the last (135 to 225 degrees).
+        Assert.True(Host.RunUntil(() => Mathf.Abs(shake.Current.magnitude - 1) < 1e-4f, 0.1f));
+        for (int i = 0; i < 20; i++)
+        {
+            Vector2 last = shake.Current;
+            Host.Step(0.005f);
+            Assert.InRange(Vector2.Dot(last, shake.Current), -1.001f, -0.7f);
+        }
     }
 
     static ScreenShakeController Shake(System.Action extra = null)
