@@ -169,7 +169,7 @@ public class GameFlowManager : MonoBehaviour
         {
             m_clock_running = false;
             BestTimesData best;
-            if (!m_best_times.TryGetValue(m_level.Scene, out best) || best.VersionWhenSet < m_level.LastChangedInVersion || m_level_time < best.Time)
+            if (!TryGetValidBestTime(m_level, out best) || m_level_time < best.Time)
             {
                 m_best_times[m_level.Scene] = new BestTimesData { Time = m_level_time, VersionWhenSet = Version };
                 SaveBestTimes();
@@ -197,13 +197,21 @@ public class GameFlowManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The level's best time, when it was set no earlier than the level's LastChangedInVersion.
+    /// </summary>
+    bool TryGetValidBestTime(LevelDefinition level, out BestTimesData best)
+    {
+        return m_best_times.TryGetValue(level.Scene, out best) && best.VersionWhenSet >= level.LastChangedInVersion;
+    }
+
+    /// <summary>
     /// 0 without a valid best time, 2 for one within the level's TargetTime, else 1.
     /// </summary>
     public int LevelCompleteStatus(string scene)
     {
         LevelDefinition level = Levels.Levels.Find(l => l.Scene == scene);
         BestTimesData best;
-        if (level == null || !m_best_times.TryGetValue(scene, out best) || best.VersionWhenSet < level.LastChangedInVersion)
+        if (level == null || !TryGetValidBestTime(level, out best))
         {
             return 0;
         }
