@@ -31,12 +31,20 @@ public static class Scenes
         return level;
     }
 
+    /// <summary>
+    /// Each scene's builder, by the scene's name.
+    /// </summary>
+    public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
+    {
+        { "TitlePage", TitlePage }, { "LevelSelect", LevelSelect }, { "Level_001", Level }, { "Level_002", Level },
+    };
+
     public static void Register()
     {
-        Host.RegisterScene("TitlePage", TitlePage);
-        Host.RegisterScene("LevelSelect", LevelSelect);
-        Host.RegisterScene("Level_001", Level);
-        Host.RegisterScene("Level_002", Level);
+        foreach (KeyValuePair<string, Action> scene in Builders)
+        {
+            Host.RegisterScene(scene.Key, scene.Value);
+        }
     }
 
     public static GameObject Make(string name, Transform parent, params Type[] components)

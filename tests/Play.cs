@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -13,11 +12,6 @@ using Xunit;
 static class Play
 {
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
-    static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>
-    {
-        { "TitlePage", Scenes.TitlePage }, { "LevelSelect", Scenes.LevelSelect }, { "Level_001", Scenes.Level }, { "Level_002", Scenes.Level },
-    };
 
     static Play()
     {
@@ -35,11 +29,8 @@ static class Play
         {
             File.Delete(Path.Combine(Application.persistentDataPath, "BestTimes.xml"));
         }
-        foreach (KeyValuePair<string, Action> s in s_scenes)
-        {
-            Host.RegisterScene(s.Key, s.Value);
-        }
-        Host.RegisterScene(scene, () => { s_scenes[scene](); extra?.Invoke(); });
+        Scenes.Register();
+        Host.RegisterScene(scene, () => { Scenes.Builders[scene](); extra?.Invoke(); });
         Host.LoadScene(scene);
     }
 
