@@ -71,14 +71,14 @@ public class RotateOnSwitch : MonoBehaviour
 	
 	private IEnumerator ResetRotations()
 	{
-		// Winds back at the same rate with linear easing, so the return takes as long as the
-		// elapsed swing.
+		// Winds back at the same rate with the same easing, so the return retraces the swing and
+		// takes as long as it did.
 		while (m_elapsed > 0.0f)
 		{
 			m_elapsed -= Time.deltaTime;
 
-			float prop = Mathf.Min(m_elapsed / SwitchPeriod, 1.0f);
-			m_angle = Mathf.LerpAngle(RotationStart, RotationEnd, prop);
+			float prop = Mathf.Clamp01(m_elapsed / SwitchPeriod);
+			m_angle = Mathf.LerpAngle(RotationStart, RotationEnd, prop*prop);
 			
 			yield return null;
 		}

@@ -23,9 +23,12 @@ public class SendJoystickNavInput : MonoBehaviour {
 		// Only a push past 0.7 either way moves the selection, ignoring small stick drift.
 		float axis = Input.GetAxis("VerticalMenu");
 
+		// With nothing selected there is no button to move from.
+		if (EventSystem.current.currentSelectedGameObject == null)
+			return;
+
 		if (axis < -0.7f)
 		{
-			// Assumes something is selected; with no selection currentSelectedGameObject is null.
 			Selectable cur = EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
 			if (cur != null)
 			{

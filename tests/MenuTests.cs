@@ -138,6 +138,15 @@ public class MenuTests
         Assert.Same(buttons[1], EventSystem.current.currentSelectedGameObject);
         Host.Run(0.1f);
         Assert.Same(buttons[0], EventSystem.current.currentSelectedGameObject);
+        // With nothing selected the stick moves nothing and raises no error.
+        EventSystem.current.firstSelectedGameObject = null;
+        EventSystem.current.SetSelectedGameObject(null);
+        System.IO.TextWriter stderr = System.Console.Error;
+        var errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
+        Host.Run(0.2f);
+        System.Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
     }
 
     [Fact]
