@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    static PlayerController Ship()
+    public static PlayerController Ship()
     {
         GameObject ship = GameObject.FindGameObjectWithTag("Player");
         return ship == null ? null : ship.GetComponent<PlayerController>();

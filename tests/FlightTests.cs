@@ -11,7 +11,7 @@ public class FlightTests
         Transform effect = GameObject.Find("SpawnBubble(Clone)").transform;
         Assert.InRange(effect.localScale.x, 0.01f, 1.25f);
         Host.Run(0.35f);
-        Assert.Null(Play.Ship());
+        Assert.Null(Program.Ship());
         Assert.True(Play.Find<AudioSource>("PlayerSpawn").isPlaying);
         PlayerController ship = Play.UntilShip();
         Assert.True(ship.transform.position.magnitude < 1);

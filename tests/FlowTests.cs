@@ -33,7 +33,7 @@ public class FlowTests
         if (crash_first)
         {
             Play.UntilShip();
-            Assert.True(Host.RunUntil(() => Play.Ship().HasCollided, 3));
+            Assert.True(Host.RunUntil(() => Program.Ship().HasCollided, 3));
         }
         Play.UntilShip();
         Host.SetAxis("Fire1", 1);
@@ -97,7 +97,7 @@ public class FlowTests
         Assert.False(checkpoint.GetComponent<ParticleSystem>().emission.enabled);
 
         // Into the ceiling: the respawn is at checkpoint 1.
-        Assert.True(Host.RunUntil(() => Play.Ship().HasCollided, 5));
+        Assert.True(Host.RunUntil(() => Program.Ship().HasCollided, 5));
         Host.SetAxis("Fire1", 0);
         Assert.InRange(Play.UntilShip().transform.position.y, 79, 81);
     }
@@ -179,7 +179,7 @@ public class FlowTests
         Host.SetAxis("Fire1", 1);
         Host.Run(2);
         Host.SetAxis("Fire1", 0);
-        Assert.True(Host.RunUntil(() => Play.Ship().HasCollided, 2));
+        Assert.True(Host.RunUntil(() => Program.Ship().HasCollided, 2));
         Assert.False(Host.RunUntil(() => Menu() != null, 4));
     }
 
@@ -216,12 +216,12 @@ public class FlowTests
         Play.Load("Level_001");
         Play.UntilShip();
         Host.SetAxis("Fire1", 1);
-        Assert.True(Host.RunUntil(() => Play.Ship().HasCollided, 6));
+        Assert.True(Host.RunUntil(() => Program.Ship().HasCollided, 6));
         Host.SetAxis("Fire1", 0);
         Pause();
         Click("RestartButton");
         Host.Step(1 / 60.0f);
-        Assert.Null(Play.Ship());
+        Assert.Null(Program.Ship());
         Assert.Null(Menu());
         Assert.False(AudioListener.pause);
         Assert.Equal(1, Time.timeScale);

@@ -25,8 +25,8 @@ public class HazardTests
 
     static void Put(float x, float y, float seconds)
     {
-        Play.Ship().transform.position = new Vector3(x, y, 0);
-        Play.Ship().GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Program.Ship().transform.position = new Vector3(x, y, 0);
+        Program.Ship().GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Host.Run(seconds, 0.02f);
     }
 
@@ -203,7 +203,7 @@ public class HazardTests
         // Crash in the lift: the reset drops the gate.
         GameFlowManager.Instance.OnCheckpointPassed(1);
         Put(-60, -6, 0);
-        Host.RunUntil(() => Play.Ship() == null, 6);
+        Host.RunUntil(() => Program.Ship() == null, 6);
         top = gate.position.y;
         Host.Run(0.1f);
         Assert.True(gate.position.y < top);

@@ -34,21 +34,15 @@ static class Play
         Host.LoadScene(scene);
     }
 
-    public static PlayerController Ship()
-    {
-        GameObject ship = GameObject.FindGameObjectWithTag("Player");
-        return ship == null ? null : ship.GetComponent<PlayerController>();
-    }
-
     /// <summary>
     /// Steps until a ship that has not crashed is flying, started.
     /// </summary>
     public static PlayerController UntilShip()
     {
-        Assert.True(Host.RunUntil(() => Ship() != null && !Ship().HasCollided, 5));
+        Assert.True(Host.RunUntil(() => Program.Ship() != null && !Program.Ship().HasCollided, 5));
         // Its Start comes with the next frame.
         Host.Step(1 / 60.0f);
-        return Ship();
+        return Program.Ship();
     }
 
     public static T Find<T>(string name)
