@@ -26,8 +26,7 @@ public class GunTurretController : MonoBehaviour {
         float angle_desired = 0;
         if (m_player_ship != null) {
             Vector3 from_me = m_player_ship.transform.position - transform.position;
-            // 57.29578 converts radians to degrees.
-            float t = 57.29578f * Mathf.Atan2(from_me.y, from_me.x);
+            float t = Mathf.Rad2Deg * Mathf.Atan2(from_me.y, from_me.x);
             angle_desired = Mathf.DeltaAngle(m_standard_angle, t);
             // A target outside the arc sends the turret back to its rest angle rather than
             // clamping it to the edge.

@@ -33,7 +33,7 @@ public class L12SmallPlungerController : MonoBehaviour {
     void Start () {
         m_rb = GetComponent<Rigidbody2D>();
         // One cycle every 3 seconds.
-        m_angular_velocity_standard = 0.33333334f;
+        m_angular_velocity_standard = 1 / 3.0f;
         m_angular_velocity = m_angular_velocity_standard;
         m_index = transform.parent.GetSiblingIndex();
         // Staggers start times; with 5 siblings, index 2 starts at 0.6 of the cycle.

@@ -24,7 +24,7 @@ public class LevelSelectSetupMenuItems : MonoBehaviour
             new_trans.SetParent(parent_transform);
             // Each button sits 23 units below the previous one, so level 3 is 69 units under the
             // template.
-            new_trans.localPosition = button_start_location - new Vector3(0.0f, ((float)l) * 23.0f, 0.0f);
+            new_trans.localPosition = button_start_location - new Vector3(0.0f, l * 23.0f, 0.0f);
             new_trans.localScale = Vector3.one;
 
             new_obj.transform.GetChild(0).GetComponent<Text>().text = Levels.Levels[l].Name;

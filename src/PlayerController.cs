@@ -178,7 +178,7 @@ public class PlayerController : MonoBehaviour
         }
         aggr_normal.Normalize();
         // Contacts must not be empty, or this divides by zero.
-        aggr_point /= (float)contacts.Length;
+        aggr_point /= contacts.Length;
         
         Vector2 parallel = new Vector2(-aggr_normal.y, aggr_normal.x);
         float angle = Mathf.Rad2Deg*(Mathf.Atan2(aggr_normal.y, aggr_normal.x));
