@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class L12AcidDropsSpawner : MonoBehaviour {
 
-    GameObject m_object;
+    GameObject m_drop_template;
     List<GameObject> m_drop_pool = new List<GameObject>();
 
     public float DropsPerSecondPerMetre;
@@ -23,7 +23,7 @@ public class L12AcidDropsSpawner : MonoBehaviour {
     ParticleSystem m_only_splash_particles;
 
     GameObject AddDropToPool() {
-        GameObject instance = Instantiate(m_object, transform.position, Quaternion.identity) as GameObject;
+        GameObject instance = Instantiate(m_drop_template, transform.position, Quaternion.identity) as GameObject;
         instance.transform.SetParent(transform);
         instance.GetComponent<L12AcidDropController>().SplashCallback = SpawnSplash;
         m_drop_pool.Add(instance);
@@ -40,9 +40,9 @@ public class L12AcidDropsSpawner : MonoBehaviour {
             }
         }
         // The new drop skips Restart here because its own Start calls it.
-        GameObject gameObject = AddDropToPool();
-        gameObject.transform.position = pos;
-        gameObject.SetActive(true);
+        GameObject drop = AddDropToPool();
+        drop.transform.position = pos;
+        drop.SetActive(true);
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ public class L12AcidDropsSpawner : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        m_object = GameObject.Find("PrefabRepo").transform.FindChild("AcidDrop").gameObject;
+        m_drop_template = GameObject.Find("PrefabRepo").transform.FindChild("AcidDrop").gameObject;
         m_only_splash = Instantiate(GameObject.Find("PrefabRepo").transform.FindChild("AcidSplashParticles").gameObject);
         m_only_splash_particles = m_only_splash.GetComponent<ParticleSystem>();
         m_only_splash.SetActive(true);
@@ -65,15 +65,15 @@ public class L12AcidDropsSpawner : MonoBehaviour {
         }
 
         // With length 10 and 3 drops per second per metre, one drop every 1/30 s.
-        float area = Vector2.Distance(From, To);
-        float dropsPerSecond = DropsPerSecondPerMetre * area;
-        m_time_per_drop = 1 / dropsPerSecond;
+        float length = Vector2.Distance(From, To);
+        float drops_per_second = DropsPerSecondPerMetre * length;
+        m_time_per_drop = 1 / drops_per_second;
 
         // Spawn points sit at whole multiples of 2 units; length 10 gives 5 slots at fractions 0,
         // 0.2 … 0.8, so To itself is never used. A length under 2 gives 0 slots and a division by
         // zero.
-        area /= 2;
-        m_length_units = Mathf.FloorToInt(area);
+        length /= 2;
+        m_length_units = Mathf.FloorToInt(length);
         m_length_per_unit = 1f / m_length_units;
 
         m_time = 0;

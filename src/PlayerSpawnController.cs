@@ -82,8 +82,8 @@ public class PlayerSpawnController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         
         //  Spawn ship
-        GameObject PlayerShipPrefab = GameObject.Find("PrefabRepo").transform.FindChild("Player").gameObject;
-        GameObject player_ship = GameObject.Instantiate(PlayerShipPrefab, transform.position, Quaternion.Euler(0.0f, 0.0f, Angle)) as GameObject;
+        GameObject player_ship_prefab = GameObject.Find("PrefabRepo").transform.FindChild("Player").gameObject;
+        GameObject player_ship = GameObject.Instantiate(player_ship_prefab, transform.position, Quaternion.Euler(0.0f, 0.0f, Angle)) as GameObject;
         player_ship.SetActive(true);
         ParticleSystem particles = GameObject.Instantiate(PlayerDustHitPrefab).GetComponent<ParticleSystem>();
         player_ship.GetComponent<PlayerController>().RaycastParticles = particles;

@@ -6,14 +6,14 @@ using System.Collections;
 /// </summary>
 public class SlalomSpawnerController : MonoBehaviour
 {
-	private GameObject m_object;
+	private GameObject m_block_template;
 
 	public float Interval;
 	
 	void Awake()
 	{
 		// The template is an inactive child of PrefabRepo, so each copy must be activated.
-		m_object = GameObject.Find("PrefabRepo").transform.FindChild("SlalomTowerBlock").gameObject;
+		m_block_template = GameObject.Find("PrefabRepo").transform.FindChild("SlalomTowerBlock").gameObject;
 
 		// Blocks are placed every 120 units from 120 above the spawner up to world height 505.
 		int n = (int)(505.0f - transform.position.y);
@@ -21,7 +21,7 @@ public class SlalomSpawnerController : MonoBehaviour
 
 		for (int i = min; i < n; i += 120)
 		{
-			GameObject obj = Instantiate(m_object,
+			GameObject obj = Instantiate(m_block_template,
 				transform.position + new Vector3(0.0f, i, 0.0f),
 				Quaternion.identity) as GameObject;
 			obj.SetActive(true);
@@ -38,7 +38,7 @@ public class SlalomSpawnerController : MonoBehaviour
 	{
 		while (true)
 		{
-			GameObject obj = Instantiate(m_object,
+			GameObject obj = Instantiate(m_block_template,
 				transform.position,
 				Quaternion.identity) as GameObject;
 			obj.SetActive(true);

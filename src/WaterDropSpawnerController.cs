@@ -3,7 +3,7 @@ using System.Collections;
 
 public class WaterDropSpawnerController : MonoBehaviour
 {
-	private GameObject m_wd;
+	private GameObject m_drop_template;
 	
 	public float Delay;
 	public float Interval;
@@ -13,7 +13,7 @@ public class WaterDropSpawnerController : MonoBehaviour
 	void Start ()
 	{
 		// The template is an inactive child of PrefabRepo, so copies are activated.
-		m_wd = GameObject.Find("PrefabRepo").transform.FindChild("WaterDrop").gameObject;
+		m_drop_template = GameObject.Find("PrefabRepo").transform.FindChild("WaterDrop").gameObject;
 		StartCoroutine("DripDrip");
 	}
 	
@@ -23,7 +23,7 @@ public class WaterDropSpawnerController : MonoBehaviour
 		
 		while (true)
 		{
-			GameObject obj = Instantiate(m_wd,
+			GameObject obj = Instantiate(m_drop_template,
 				transform.position,
 				Quaternion.identity) as GameObject;
 			obj.SetActive(true);
