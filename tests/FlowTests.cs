@@ -264,8 +264,9 @@ public class FlowTests
             Assert.True(Host.RunUntil(() => ship.HasCollided, 2));
             Host.Step(1 / 60.0f);
             Assert.NotNull(GameObject.Find("LogEntryPoster"));
-            // The post takes real time.
-            Assert.True(Host.RunUntil(() => { Thread.Sleep(10); return GameObject.Find("LogEntryPoster") == null; }, 5));
+            // The post takes real time; no frame runs meanwhile, so the ship can't respawn and die again.
+            Assert.True(SpinWait.SpinUntil(() => new FileInfo(file).Length > 0, 10000));
+            Assert.True(Host.RunUntil(() => { Thread.Sleep(10); return GameObject.Find("LogEntryPoster") == null; }, 1));
             Assert.Matches(@"^died Level_001 checkpoint 0 time \d+[.,]\d\d\r?\n$", File.ReadAllText(file));
         }
         finally

@@ -21,7 +21,8 @@ namespace UnityEngine
 
         static async Task Post(string url, List<KeyValuePair<string, string>> fields)
         {
-            using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+            // The proxy is fixed when the request is made, as it is read lazily otherwise.
+            using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = HttpClient.DefaultProxy }) { Timeout = TimeSpan.FromSeconds(10) })
             {
                 (await client.PostAsync(url, new FormUrlEncodedContent(fields))).Dispose();
             }
