@@ -58,12 +58,13 @@ public class FlowTests
         PlayerController ship = Play.UntilShip();
         Assert.True(Host.RunUntil(() => ship.HasCollided, 2));
         float crashed_at = Time.time;
+        // A post that fails at once may end within the next frame.
+        Assert.NotNull(GameObject.Find("LogEntryPoster"));
         Host.Step(1 / 60.0f);
         AudioSource[] audio = ship.GetComponents<AudioSource>();
         Assert.True(audio[1].isPlaying && audio[2].isPlaying);
         Assert.NotNull(GameObject.Find("LevelImpactParticles(Clone)"));
         Assert.True(ship.transform.FindChild("PlayerShipSmokeParticles").GetComponent<ParticleSystem>().isPlaying);
-        Assert.NotNull(GameObject.Find("LogEntryPoster"));
         Assert.True(Play.Find<ScreenShakeController>("ScreenShakeControl").Current.magnitude > 0);
         Assert.Equal(0.15f, Time.timeScale, 3);
         Host.Run(0.25f);
@@ -262,11 +263,11 @@ public class FlowTests
             Play.Load("Level_001");
             PlayerController ship = Play.UntilShip();
             Assert.True(Host.RunUntil(() => ship.HasCollided, 2));
-            Host.Step(1 / 60.0f);
             Assert.NotNull(GameObject.Find("LogEntryPoster"));
+            Host.Step(1 / 60.0f);
             // The post takes real time; no frame runs meanwhile, so the ship can't respawn and die again.
             Assert.True(SpinWait.SpinUntil(() => new FileInfo(file).Length > 0, 10000));
-            Assert.True(Host.RunUntil(() => { Thread.Sleep(10); return GameObject.Find("LogEntryPoster") == null; }, 1));
+            Assert.True(Host.RunUntil(() => { Thread.Sleep(100); return GameObject.Find("LogEntryPoster") == null; }, 1));
             Assert.Matches(@"^died Level_001 checkpoint 0 time \d+[.,]\d\d\r?\n$", File.ReadAllText(file));
         }
         finally
