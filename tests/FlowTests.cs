@@ -264,7 +264,6 @@ public class FlowTests
             PlayerController ship = Play.UntilShip();
             Assert.True(Host.RunUntil(() => ship.HasCollided, 2));
             Assert.NotNull(GameObject.Find("LogEntryPoster"));
-            Host.Step(1 / 60.0f);
             // The post takes real time; no frame runs meanwhile, so the ship can't respawn and die again.
             Assert.True(SpinWait.SpinUntil(() => new FileInfo(file).Length > 0, 10000));
             Assert.True(Host.RunUntil(() => { Thread.Sleep(100); return GameObject.Find("LogEntryPoster") == null; }, 1));
